@@ -33,7 +33,7 @@ namespace MapiMail {
 		#endregion
 		string			attach;
 		public string databaseFile;
-		#region öUserOptions:;
+		#region UserOptions:
 
 		#region Textbausteine
 		private Textbausteine textbausteine;
@@ -277,7 +277,7 @@ private void buttonLeer_Click(object sender, System.EventArgs e) {
 			ma.Logoff();
 		}
 #endregion
-#region öMenuItems:;
+#region MenuItems:
 private System.Windows.Forms.MenuItem menuItemLeere;
 private System.Windows.Forms.MenuItem menuItemTBS;
 private System.Windows.Forms.MenuItem menuItemTBSanlegen;
@@ -309,7 +309,7 @@ private void menuItemTBSanlegen_Click(object sender, System.EventArgs e)
 	}
 }
 #endregion
-#region refreshTBS:;
+#region refreshTBS:
 public void refreshTBS()
 {
 	System.Data.DataTable dt = textbausteine.Tables["bausteine"];
@@ -331,7 +331,7 @@ public void refreshTBS()
 private System.Windows.Forms.MainMenu mainMenu;
 private System.Windows.Forms.MenuItem menuItem1;
 
-#region öNebenbei:;
+#region Nebenbei:
 private System.Windows.Forms.Label labelInformation;
 #endregion
 

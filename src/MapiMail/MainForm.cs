@@ -318,7 +318,7 @@ public void refreshTBS()
 	{
 		System.Data.DataRow dr = dt.Rows[i];
 		// Rows marked Deleted are left out, so the list shows only live rows.
-		if (dr.RowState.ToString() != "Deleted")
+		if (dr.RowState != System.Data.DataRowState.Deleted)
 		{
 			// The ID goes into the first column, which has width 0 and stays hidden.
 			System.Windows.Forms.ListViewItem lvi = new ListViewItem(dr["ID"].ToString());
